@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum RecipeType
+{
+	None,
+	CraftingTable,
+	Stonecutter,
+	Furnace,
+	Anvil
+}
