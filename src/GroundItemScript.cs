@@ -18,7 +18,7 @@ public class GroundItemScript : MonoBehaviour
         player = GameObject.Find("Player");
         GetComponentInChildren<SpriteRenderer>().sprite = item.icon;
         // Only tile items can emit light, so the cast to TileObject is made after the type check.
-        if(item.type == ItemType.tileItem)
+        if(item.type == ItemType.Tile)
         {
             if(((TileObject)item).emitsLight == true)
             {

@@ -814,7 +814,7 @@ public class InventorySystem : MonoBehaviour
             {
                 showRecipes.Add(recipe);
             }
-            else if(recipe.type == RecipeType.Hand && type == RecipeType.CraftingTable)
+            else if(recipe.type == RecipeType.None && type == RecipeType.CraftingTable)
             {
                 showRecipes.Add(recipe);
             }
@@ -854,7 +854,7 @@ public class InventorySystem : MonoBehaviour
             {
                 shownRecipesTemp.Add(shownRecipes[i]);
             }
-            else if(shownRecipes[i].type == RecipeType.Hand && type == RecipeType.CraftingTable)
+            else if(shownRecipes[i].type == RecipeType.None && type == RecipeType.CraftingTable)
             {
                 shownRecipesTemp.Add(shownRecipes[i]);
             }

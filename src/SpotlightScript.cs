@@ -21,10 +21,9 @@ public class SpotlightScript : MonoBehaviour
     {
         if(item != null)
         {
-            if(item.type == ItemType.Preset)
+            if(item.type == ItemType.Tile)
             {
-                // Preset items are assumed to be TileObjects, so this cast throws for any Preset
-                // item of another type.
+                // Tile items are TileObjects, so the cast is safe.
                 TileObject tile = (TileObject)item;
                 if (tile.emitsLight)
                 {
