@@ -64,7 +64,7 @@ public class Actions
             case "key": Hold(ParseKey(words[0]), Count(words, 1, 1)); break;
             case "click": Hold(KeyCode.Mouse0 + int.Parse(words[0]), Count(words, 1, 1)); break;
             case "mouse": Input.SetMouseWorld(new Vector3(Number(words[0]), Number(words[1]), 0)); break;
-            case "scroll": Input.SetScroll(Number(words[0])); Frames(1); break;
+            case "scroll": Scroll(Number(words[0]), words.Count > 1 ? ParseKey(words[1]) : KeyCode.None); break;
             case "ui": WithObject(words, 0, (go, rest) => Click(go)); break;
             case "uiright": WithObject(words, 0, (go, rest) => RightClick(go)); break;
             case "hover": WithObject(words, 0, (go, rest) => Pointer(go, EventTriggerType.PointerEnter)); break;
@@ -96,13 +96,36 @@ public class Actions
         Frames(1);
     }
 
+    /// <summary> Turns the wheel for one frame, with a key (if not None) held through it. </summary>
+    void Scroll(float delta, KeyCode key)
+    {
+        if (key != KeyCode.None) Input.SetKey(key, true);
+        Input.SetScroll(delta);
+        Frames(1);
+        Input.SetKey(key, false);
+    }
+
+    /// <summary> A path as GameObject.Find takes it, but a name ending in #N is the Nth (from 0) active child of that name. </summary>
+    static GameObject FindPath(string path)
+    {
+        if (!path.Contains("#")) return GameObject.Find(path);
+        int slash = path.LastIndexOf('/'), hash = path.LastIndexOf('#'), index;
+        if (slash < 0 || hash < slash || !int.TryParse(path.Substring(hash + 1), out index)) return GameObject.Find(path);
+        var parent = FindPath(path.Substring(0, slash));
+        if (parent == null) return null;
+        string name = path.Substring(slash + 1, hash - slash - 1);
+        foreach (Transform child in parent.transform)
+            if (child.gameObject.activeSelf && child.gameObject.name == name && index-- == 0) return child.gameObject;
+        return null;
+    }
+
     /// <summary> UI paths may hold spaces: the longest run of words naming an active object is the path. </summary>
     void WithObject(List<string> words, int trailing, Action<GameObject, string> act)
     {
         int max = trailing < 0 ? words.Count : words.Count - trailing;
         for (int n = max; n > 0; n--)
         {
-            var go = GameObject.Find(string.Join(" ", words.GetRange(0, n)));
+            var go = FindPath(string.Join(" ", words.GetRange(0, n)));
             if (go == null) continue;
             act(go, string.Join(" ", words.GetRange(n, words.Count - n)));
             Frames(1);
@@ -140,7 +163,7 @@ public class Actions
     /// <summary> The stand-in's screen: each active Text and Image under the path. </summary>
     public void Show(string path)
     {
-        var root = GameObject.Find(path);
+        var root = FindPath(path);
         if (root == null) { output.WriteLine("No active UI object at: " + path); return; }
         ShowTree(root.transform, path);
     }
