@@ -61,8 +61,8 @@ public class Actions
         switch (verb)
         {
             case "wait": Frames(Count(words, 0, 1)); break;
-            case "key": Hold(ParseKey(words[0]), Count(words, 1, 1)); break;
-            case "click": Hold(KeyCode.Mouse0 + int.Parse(words[0]), Count(words, 1, 1)); break;
+            case "key": Hold(Array.ConvertAll(words[0].Split('+'), ParseKey), Count(words, 1, 1)); break;
+            case "click": Hold(new[] { KeyCode.Mouse0 + int.Parse(words[0]) }, Count(words, 1, 1)); break;
             case "mouse": Input.SetMouseWorld(new Vector3(Number(words[0]), Number(words[1]), 0)); break;
             case "scroll": Input.SetScroll(Number(words[0])); Frames(1); break;
             case "ui": WithObject(words, 0, (go, rest) => Click(go)); break;
@@ -87,12 +87,12 @@ public class Actions
         return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
     }
 
-    /// <summary> Holds a key or button for n frames, then lets it go for one frame. </summary>
-    void Hold(KeyCode key, int n)
+    /// <summary> Holds keys or a button (`key LeftShift+D`) for n frames, then lets them go for one frame. </summary>
+    void Hold(KeyCode[] keys, int n)
     {
-        Input.SetKey(key, true);
+        foreach (var key in keys) Input.SetKey(key, true);
         Frames(n);
-        Input.SetKey(key, false);
+        foreach (var key in keys) Input.SetKey(key, false);
         Frames(1);
     }
 

@@ -368,9 +368,10 @@ public class InventorySystem : MonoBehaviour
             }
             if (item2 != null)
             {
-                // Right-click drops one item onto the target, so a target already at maxStack
-                // cannot take it and falls through to the merge or swap branches below.
-                if (swapSlotList[1].inventory.Container[swapSlotList[1].slotIndex].amount + 1 > item2.maxStack)
+                // Right-click drops one item onto the target, so a target holding another item or
+                // already at maxStack cannot take it and falls through to the merge or swap branches
+                // below.
+                if (item2 != item1 || swapSlotList[1].inventory.Container[swapSlotList[1].slotIndex].amount + 1 > item2.maxStack)
                     canNotMerge = true;
             }
 
