@@ -84,7 +84,7 @@ public class PlayerTests
         using (var s = World())
         {
             Give(s, "axe", 1);
-            s.Do("mouse 14.5 17.5", "wait 1", "click 0 45");
+            s.Do("mouse 10.5 17.5", "wait 1", "click 0 45");
             Assert.Equal("tree", TileAt(2, 14, 17));
             s.Do("click 0 51");
             Assert.Null(TileAt(2, 14, 17));
@@ -188,19 +188,20 @@ public class PlayerTests
     {
         using (var s = World())
         {
-            Give(s, "wood", 1);
+            Give(s, "stick", 1);
+            Give(s, "coal", 1);
             s.Do("key E", "ui Canvas/InventoryPanel/CraftingPanelButton/OpenCrafting");
             var grid = GameObject.Find("Canvas/InventoryPanel/CraftingPanel/Recipe Grid").transform;
             Assert.Equal(5, grid.childCount);
-            Assert.Equal("planks", grid.GetChild(0).GetComponent<CraftButtonScript>().recipe.name);
+            Assert.Equal("torch", grid.GetChild(0).GetComponent<CraftButtonScript>().recipe.name);
             s.Do("ui Canvas/InventoryPanel/CraftingPanel/Recipe Grid/CraftingSlot(Clone)");
             Assert.Contains("Craft Button/Text: Craft Item", s.Screen("Canvas/InventoryPanel/CraftingPanel"));
             s.Do("ui Canvas/InventoryPanel/CraftingPanel/Craft Button");
-            Assert.Equal(4, GameAssets.Inventory.GetAmount(GameAssets.Item("planks")));
-            Assert.Equal(0, GameAssets.Inventory.GetAmount(GameAssets.Item("wood")));
+            Assert.Equal(4, GameAssets.Inventory.GetAmount(GameAssets.Item("torch")));
+            Assert.Equal(0, GameAssets.Inventory.GetAmount(GameAssets.Item("coal")));
             Assert.Contains("Craft Button/Text: Items Required", s.Screen("Canvas/InventoryPanel/CraftingPanel"));
             s.Do("ui Canvas/InventoryPanel/CraftingPanel/Craft Button");
-            Assert.Equal(4, GameAssets.Inventory.GetAmount(GameAssets.Item("planks")));
+            Assert.Equal(4, GameAssets.Inventory.GetAmount(GameAssets.Item("torch")));
         }
     }
 
@@ -228,6 +229,7 @@ public class PlayerTests
             Assert.Equal(4, Ground("wood"));
             Assert.Equal(1, Ground("chest"));
             Assert.False(File.Exists(file));
+            Assert.DoesNotContain("exception", s.Log);
         }
     }
 
