@@ -63,6 +63,7 @@ public class Actions
             case "wait": Frames(Count(words, 0, 1)); break;
             case "key": Hold(ParseKey(words[0]), Count(words, 1, 1)); break;
             case "click": Hold(KeyCode.Mouse0 + int.Parse(words[0]), Count(words, 1, 1)); break;
+            case "drag": Drag(KeyCode.Mouse0 + int.Parse(words[0]), new Vector3(Number(words[1]), Number(words[2]), 0), Count(words, 3, 1)); break;
             case "mouse": Input.SetMouseWorld(new Vector3(Number(words[0]), Number(words[1]), 0)); break;
             case "scroll": Input.SetScroll(Number(words[0])); Frames(1); break;
             case "ui": WithObject(words, 0, (go, rest) => Click(go)); break;
@@ -94,6 +95,15 @@ public class Actions
         Frames(n);
         Input.SetKey(key, false);
         Frames(1);
+    }
+
+    /// <summary> Presses a button for a frame, moves the mouse to a world point, holds it there n frames, then lets go. </summary>
+    void Drag(KeyCode key, Vector3 to, int n)
+    {
+        Input.SetKey(key, true);
+        Frames(1);
+        Input.SetMouseWorld(to);
+        Hold(key, n);
     }
 
     /// <summary> UI paths may hold spaces: the longest run of words naming an active object is the path. </summary>
