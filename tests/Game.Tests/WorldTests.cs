@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Experimental.Rendering.LWRP;
 using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 using Xunit;
@@ -48,6 +49,7 @@ public class WorldTests
             Assert.Equal(new Vector3(40.5f, -20.5f, 0), Player.position);
             Assert.Equal("caves", Files.dimension);
             Assert.Equal("coarseDirt", Terrain.Layer1.GetTile(new Vector3Int(40, -21, 0)).name);
+            Assert.False(GameObject.Find("Global Light").GetComponent<Light2D>().enabled);
             var screen = s.Screen();
             Assert.Contains("Canvas/Clock: 11:41", screen);
             Assert.Contains("Canvas/Health Bar/Text: 13/20", screen);
@@ -157,8 +159,8 @@ public class WorldTests
             s.Do("wait 40", "mouse 216.5 -263.5", "click 1");
 
             var cell = new Vector3Int(216, -264, 0);
-            var light = GameObject.Find("Global Light").GetComponent<UnityEngine.Experimental.Rendering.LWRP.Light2D>();
-            var spot = GameObject.Find("Base Spotlight").GetComponent<UnityEngine.Experimental.Rendering.LWRP.Light2D>();
+            var light = GameObject.Find("Global Light").GetComponent<Light2D>();
+            var spot = GameObject.Find("Base Spotlight").GetComponent<Light2D>();
             Assert.Equal("caves", Files.dimension);
             Assert.Contains("216,-264,caveEntrance", File.ReadAllText(s.SaveFile("deep", "overworld", "(208, -272)", "Layer1")));
             Assert.Equal("caveExit", Terrain.Layer1.GetTile(cell).name);
