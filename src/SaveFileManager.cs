@@ -43,7 +43,7 @@ public class SaveFileManager : MonoBehaviour
         }
     }
 
-    private void Update()
+    public void Update()
     {
         // Only one queued chunk operation runs per frame, oldest first, so a long queue is spread
         // over many frames instead of stalling one.
@@ -240,6 +240,11 @@ public class SaveFileManager : MonoBehaviour
   
     public void SaveWorld()
     {
+        // Queued chunk loads and saves are finished first, so no chunk is left unsaved or saved
+        // before it has loaded.
+        while (chunksToLoadOrSave.Count > 0)
+            Update();
+
         // The minimap icon is taken first, before active chunks are saved and cleared.
         GameObject.Find("Minimap Camera").GetComponent<MinimapScript>().CaptureFileIcon();
 

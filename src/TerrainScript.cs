@@ -122,11 +122,13 @@ public class TerrainScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Every active chunk is saved before dimension changes, so the saves go to the dimension that
-    /// is being left.
+    /// Queued chunk work is finished and every active chunk is saved before dimension changes, so
+    /// the saves go to the dimension that is being left.
     /// </summary>
     public void WarpDimension(string dim)
     {
+        while (saveFileManager.chunksToLoadOrSave.Count > 0)
+            saveFileManager.Update();
         for (int _ = 0; _ < ActiveChunks.Count; _++)
         {
             saveFileManager.SaveChunk(ActiveChunks[_]);

@@ -235,4 +235,24 @@ public class WorldTests
             Assert.Contains("Canvas/Coordinates: (25, 16) | Biome: temperate, plains", s.Screen());
         }
     }
+
+    [Fact]
+    public void QueuedChunkWorkIsFinishedBeforeAWarpAndBeforeQuitting()
+    {
+        using (var s = new Session())
+        {
+            s.StartWorld("rush", 1234);
+            Command(s, "tp.215.-264");
+            s.Do("wait 40", "key D 12", "mouse 216.5 -263.5");
+            Assert.NotEmpty(Files.chunksToLoadOrSave);
+            s.Do("click 1");
+            Assert.Equal("caves", Files.dimension);
+            s.Do("key A 3");
+            Assert.NotEmpty(Files.chunksToLoadOrSave);
+            s.Do("quit");
+            foreach (var dimension in new[] { "overworld", "caves" })
+                foreach (var chunk in Directory.GetDirectories(s.SaveFile("rush", dimension)).Where(d => d.Contains(",")))
+                    Assert.NotEmpty(File.ReadAllLines(Path.Combine(chunk, "Layer1")));
+        }
+    }
 }
