@@ -14,6 +14,7 @@ public class WorldTests
     static TerrainScript Terrain { get { return Camera.main.GetComponent<TerrainScript>(); } }
     static Transform Player { get { return GameObject.Find("Player").transform; } }
 
+    /// <summary> Tile names of a chunk, "-" for none: Layer2's 256 cells, then Layer1's. </summary>
     static string[] Tiles(Vector2Int chunk)
     {
         var layer = GameObject.Find("Grid/Layer2").GetComponent<Tilemap>();
