@@ -63,6 +63,7 @@ public class Actions
             case "wait": Frames(Count(words, 0, 1)); break;
             case "key": Hold(Array.ConvertAll(words[0].Split('+'), ParseKey), Count(words, 1, 1)); break;
             case "click": Hold(new[] { KeyCode.Mouse0 + int.Parse(words[0]) }, Count(words, 1, 1)); break;
+            case "drag": Drag(KeyCode.Mouse0 + int.Parse(words[0]), new Vector3(Number(words[1]), Number(words[2]), 0), Count(words, 3, 1)); break;
             case "mouse": Input.SetMouseWorld(new Vector3(Number(words[0]), Number(words[1]), 0)); break;
             case "scroll": Scroll(Number(words[0]), words.Count > 1 ? ParseKey(words[1]) : KeyCode.None); break;
             case "ui": WithObject(words, 0, (go, rest) => Click(go)); break;
@@ -117,6 +118,15 @@ public class Actions
         foreach (Transform child in parent.transform)
             if (child.gameObject.activeSelf && child.gameObject.name == name && index-- == 0) return child.gameObject;
         return null;
+    }
+
+    /// <summary> Presses a button for a frame, moves the mouse to a world point, holds it there n frames, then lets go. </summary>
+    void Drag(KeyCode key, Vector3 to, int n)
+    {
+        Input.SetKey(key, true);
+        Frames(1);
+        Input.SetMouseWorld(to);
+        Hold(new[] { key }, n);
     }
 
     /// <summary> UI paths may hold spaces: the longest run of words naming an active object is the path. </summary>
