@@ -137,7 +137,7 @@ public class Actions
         field.onEndEdit.Invoke(text);
     }
 
-    /// <summary> The stand-in's screen: each active Text and Image under the path. </summary>
+    /// <summary> The stand-in's screen: each active Text and each active, not fully transparent Image under the path. </summary>
     public void Show(string path)
     {
         var root = GameObject.Find(path);
@@ -150,7 +150,7 @@ public class Actions
         foreach (var text in t.gameObject.GetComponents<Text>())
             if (text.enabled && text.text != "") output.WriteLine(path + ": " + text.text.Replace("\n", " | "));
         foreach (var image in t.gameObject.GetComponents<Image>())
-            if (image.enabled && image.sprite != null) output.WriteLine(path + " [" + image.sprite.name + "]");
+            if (image.enabled && image.sprite != null && image.color.a > 0) output.WriteLine(path + " [" + image.sprite.name + "]");
         foreach (Transform child in t)
             if (child.gameObject.activeSelf) ShowTree(child, path + "/" + child.gameObject.name);
     }

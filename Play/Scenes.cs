@@ -177,6 +177,8 @@ public static class Scenes
 
             // Slot of an open container (its inventory is set by InventorySystem.DisplayContainer).
             storageSlot = SlotObj("StorageSlot", null, null, 0);
+            // Shown by default: DisplayContainer sets the icons of filled slots and clears only the empty ones.
+            storageSlot.transform.Find("Image").GetComponent<Image>().color = Color.white;
 
             // Ingredient of the selected recipe.
             ingredientSlot = UI("IngredientSlot", null);
