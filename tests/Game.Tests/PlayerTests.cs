@@ -21,19 +21,12 @@ public class PlayerTests
         return s;
     }
 
-    static void Give(Session s, string item, int n)
-    {
-        s.Do("key Period", "type Canvas/Command Panel/Input Field give." + item + "." + n, "key Escape");
-    }
+    static void Give(Session s, string item, int n) { s.Command("give." + item + "." + n); }
 
     static Vector3 Player { get { return GameObject.Find("Player").transform.position; } }
     static InventorySlot Slot(int i) { return GameAssets.Inventory.Container[i]; }
     static Tilemap Layer(int n) { return GameObject.Find("Grid/Layer" + n).GetComponent<Tilemap>(); }
-    static string TileAt(int layer, int x, int y)
-    {
-        var tile = Layer(layer).GetTile(new Vector3Int(x, y, 0));
-        return tile == null ? null : tile.name;
-    }
+    static string TileAt(int layer, int x, int y) { return Session.TileAt("Layer" + layer, x, y); }
     static int Ground(string item)
     {
         int n = 0;

@@ -45,6 +45,21 @@ public sealed class Session : IDisposable
         return Do("type Canvas/New World Input " + world, "ui Canvas/Create World Button", "wait 5");
     }
 
+    /// <summary> Opens the command console, submits each command into it, then closes it. </summary>
+    public Session Command(params string[] commands)
+    {
+        Do("key Period");
+        foreach (var c in commands) Do("type Canvas/Command Panel/Input Field " + c);
+        return Do("key Escape");
+    }
+
+    /// <summary> The name of the tile at a cell of the tilemap Grid/LAYER, or null. </summary>
+    public static string TileAt(string layer, int x, int y)
+    {
+        var tile = GameObject.Find("Grid/" + layer).GetComponent<UnityEngine.Tilemaps.Tilemap>().GetTile(new Vector3Int(x, y, 0));
+        return tile == null ? null : tile.name;
+    }
+
     public string Screen(string path = "Canvas")
     {
         var writer = new StringWriter();

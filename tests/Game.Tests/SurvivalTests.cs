@@ -23,19 +23,13 @@ public class SurvivalTests
         return s;
     }
 
-    static void Cmd(Session s, params string[] commands)
-    {
-        s.Do("key Period");
-        foreach (var c in commands) s.Do("type Canvas/Command Panel/Input Field " + c);
-        s.Do("key Escape");
-    }
 
     [Fact]
     public void SpaceFiresTowardTheMouseWithToolDamageDurabilityArrowsAndCooldown()
     {
         using (var s = Start("attack"))
         {
-            Cmd(s, "give.sword.1");
+            s.Command("give.sword.1");
             s.Do("mouse 20.5 16.5", "key Space");
             var attack = GameObject.Find("Attack(Clone)");
             Assert.True(attack.transform.position.x > 16.6f);
@@ -56,7 +50,7 @@ public class SurvivalTests
             Combat.strength = 100;
 
             s.Do("wait 20", "key 2");
-            Cmd(s, "give.bow.1", "give.arrow.1");
+            s.Command("give.bow.1", "give.arrow.1");
             Assert.Equal("bow", Slots[1].item.name);
             s.Do("key Space");
             Assert.Equal(3, GameObject.Find("Attack(Clone)").GetComponent<AttackScript>().damage);
@@ -76,7 +70,7 @@ public class SurvivalTests
     {
         using (var s = Start("hunt"))
         {
-            Cmd(s, "give.sword.1", "spawn.Dog.18.16");
+            s.Command("give.sword.1", "spawn.Dog.18.16");
             var dog = GameObject.Find("Entity Parent/Dog(Clone)");
             var entity = dog.GetComponent<EntityScript>();
             s.Do("mouse 18 16", "key Space", "wait 8");
@@ -127,7 +121,7 @@ public class SurvivalTests
                 Assert.DoesNotContain(floor.GetTile(cell).name, new[] { "water", "ice" });
                 Assert.True(Vector3.Distance(e.position, Player.transform.position) >= 5);
             }
-            Cmd(s, "time.0");
+            s.Command("time.0");
             Assert.InRange(WaitFor(s, () => Count("Spider") > 0, 300), 200, 260);
             Assert.Equal(5, Count("Spider"));
             Assert.Equal(5, Count("Dog"));
@@ -145,7 +139,7 @@ public class SurvivalTests
             Assert.Equal(20, Entities.childCount);
 
             // Both kinds belong to the overworld: none spawn in the caves.
-            Cmd(s, "warp.caves", "clear");
+            s.Command("warp.caves", "clear");
             s.Do("wait 600");
             Assert.Equal(0, Count("Spider") + Count("Dog"));
             Assert.DoesNotContain("exception", s.Log);
@@ -157,7 +151,7 @@ public class SurvivalTests
     {
         using (var s = Start("creatures"))
         {
-            Cmd(s, "spawn.Dog.20.20");
+            s.Command("spawn.Dog.20.20");
             var dog = GameObject.Find("Entity Parent/Dog(Clone)").transform;
             for (int i = 0; i < 1000; i++)
             {
@@ -167,9 +161,9 @@ public class SurvivalTests
             }
             Assert.True(Vector3.Distance(new Vector3(20.5f, 20.5f, 0), dog.position) >= 1);
 
-            Cmd(s, "give.woodenShield.1");
+            s.Command("give.woodenShield.1");
             s.Do("key E", "ui Canvas/InventoryPanel/Inventory Slots/Slot 0", "ui Canvas/InventoryPanel/Equipment Slots/Shield Slot", "key E");
-            Cmd(s, "spawn.Spider.22.16");
+            s.Command("spawn.Spider.22.16");
             var spider = GameObject.Find("Entity Parent/Spider(Clone)");
             WaitFor(s, () => Combat.playerHealth < 20, 200);
             // The bite of 2 is scaled by the worn shield's protection 105 to 1.9: 2 or 1.
@@ -190,7 +184,7 @@ public class SurvivalTests
     {
         using (var s = Start("hunger"))
         {
-            Cmd(s, "give.apple.2", "hunger.10", "health.15");
+            s.Command("give.apple.2", "hunger.10", "health.15");
             s.Do("wait 150", "key Space");
             Assert.Equal(1, Slots[0].amount);
             Assert.Equal(15, Combat.playerHunger);
@@ -198,7 +192,7 @@ public class SurvivalTests
             Assert.Contains("Canvas/Hunger Bar/Text: 15/20", s.Screen());
             Assert.Contains("Canvas/Health Bar/Text: 17/20", s.Screen());
 
-            Cmd(s, "hunger.20");
+            s.Command("hunger.20");
             s.Do("key Space");
             Assert.Equal(1, Slots[0].amount);
             s.Do("wait 110");
@@ -206,7 +200,7 @@ public class SurvivalTests
             s.Do("wait 200");
             Assert.Equal(20, Combat.playerHealth);
 
-            Cmd(s, "hunger.1");
+            s.Command("hunger.1");
             WaitFor(s, () => Combat.playerHunger == 0, 1500);
             s.Do("wait 245");
             Assert.Equal(20, Combat.playerHealth);
@@ -222,7 +216,7 @@ public class SurvivalTests
     {
         using (var s = Start("cactus"))
         {
-            Cmd(s, "hunger.19");
+            s.Command("hunger.19");
             Layer2.SetTile(new Vector3Int(18, 16, 0), GameAssets.Tile("cactus"));
             for (int i = 0; i < 40 && Combat.playerHealth == 20; i++) s.Do("key D");
             Assert.Equal(19, Combat.playerHealth);
@@ -241,7 +235,7 @@ public class SurvivalTests
     {
         using (var s = Start("death"))
         {
-            Cmd(s, "give.sword.1", "give.apple.3", "tp.20.16", "hunger.5", "health.0");
+            s.Command("give.sword.1", "give.apple.3", "tp.20.16", "hunger.5", "health.0");
             s.Do("wait 1");
             Assert.Contains("Canvas/Death Panel/Text: You died", s.Screen());
             Assert.Equal("gravestone", Layer2.GetTile(new Vector3Int(20, 16, 0)).name);
@@ -253,7 +247,7 @@ public class SurvivalTests
             Assert.Contains("Canvas/Health Bar/Text: 20/20", s.Screen());
             var saved = File.ReadAllLines(s.SaveFile("death", "overworld", "Containers", "(20, 16, 0)"));
             Assert.Equal(new[] { "100", "3" }, saved.Take(2).Select(line => line.Split(',').Last()));
-            Cmd(s, "tp.19.16");
+            s.Command("tp.19.16");
             s.Do("mouse 20.5 16.5", "click 1");
             var panel = s.Screen("Canvas/ContainerPanelParent");
             Assert.Contains("ContainerPanel(Clone)/Title: gravestone", panel);
@@ -268,15 +262,15 @@ public class SurvivalTests
     {
         using (var s = Start("warp"))
         {
-            Cmd(s, "warp.caves");
+            s.Command("warp.caves");
             s.Do("wait 20");
             Layer2.SetTile(new Vector3Int(17, 16, 0), GameAssets.Tile("bed"));
             s.Do("mouse 17.5 16.5", "click 1");
             Assert.Equal(new[] { "17.5,16.5", "caves" }, File.ReadAllLines(s.SaveFile("warp", "playerdata", "spawnpoint")));
-            Cmd(s, "warp.overworld");
+            s.Command("warp.overworld");
             s.Do("wait 20");
             Layer2.SetTile(new Vector3Int(16, 16, 0), GameAssets.Tile("longGrass"));
-            Cmd(s, "health.0");
+            s.Command("health.0");
             Assert.False(File.Exists(s.SaveFile("warp", "overworld", "Containers", "(16, 16, 0)")));
             Assert.True(File.Exists(s.SaveFile("warp", "overworld", "Containers", "(15, 15, 0)")));
             Assert.Equal("caves", Camera.main.GetComponent<SaveFileManager>().dimension);
@@ -302,31 +296,31 @@ public class SurvivalTests
             var clock = Camera.main.GetComponent<DayNightCycle>();
             var light = GameObject.Find("Global Light").GetComponent<UnityEngine.Experimental.Rendering.LWRP.Light2D>();
             Tick(s);
-            Cmd(s, "time.390");
+            s.Command("time.390");
             Assert.Equal(390, clock.time);
             Assert.Equal(0.8f, light.color.g, 3);
             Tick(s);
             Assert.Equal(391, clock.time);
             Assert.Contains("Canvas/Clock: 06:31", s.Screen());
-            Cmd(s, "time.720");
+            s.Command("time.720");
             Assert.Equal(Color.white, light.color);
 
             Layer2.SetTile(new Vector3Int(17, 16, 0), GameAssets.Tile("bed"));
             Tick(s);
-            Cmd(s, "time.1199");
+            s.Command("time.1199");
             s.Do("mouse 17.5 16.5", "click 1");
             Assert.Contains("Can only sleep at night", s.Log);
             Assert.Equal(1199, clock.time);
             Assert.Equal(new[] { "17.5,16.5", "overworld" }, File.ReadAllLines(s.SaveFile("day", "playerdata", "spawnpoint")));
 
             Tick(s);
-            Cmd(s, "time.1200");
+            s.Command("time.1200");
             Assert.Equal(0.6f, light.color.g, 3);
             s.Do("click 1");
             Assert.Contains("Sleeping...", s.Log);
             Assert.Equal(360, clock.time);
             Assert.Contains("Sleeping...", s.Screen());
-            Cmd(s, "time.1300");
+            s.Command("time.1300");
             Assert.Equal(new Color(0.1f, 0.1f, 0.3f), light.color);
             Assert.DoesNotContain("exception", s.Log);
         }

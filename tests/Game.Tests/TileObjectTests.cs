@@ -14,18 +14,6 @@ using Xunit;
 public class TileObjectTests
 {
     static Tilemap Map(string name) { return GameObject.Find("Grid/" + name).GetComponent<Tilemap>(); }
-    static string TileAt(string map, int x, int y)
-    {
-        TileBase tile = Map(map).GetTile(new Vector3Int(x, y, 0));
-        return tile == null ? null : tile.name;
-    }
-
-    static Session Command(Session s, params string[] commands)
-    {
-        s.Do("key Period");
-        foreach (var c in commands) s.Do("type Canvas/Command Panel/Input Field " + c);
-        return s.Do("key Escape");
-    }
 
     static List<T> Under<T>(string map, string prefix) where T : Component
     {
@@ -41,15 +29,15 @@ public class TileObjectTests
         using (var s = new Session())
         {
             s.StartWorld("w", 1234);
-            Command(s, "give.door.2");
+            s.Command("give.door.2");
             s.Do("mouse 17.5 16.5", "click 1", "mouse 18.5 16.5", "click 1");
-            Assert.Equal("doorClosed", TileAt("Layer2", 17, 16));
-            Assert.Equal("doorClosed", TileAt("Layer2", 18, 16));
+            Assert.Equal("doorClosed", Session.TileAt("Layer2", 17, 16));
+            Assert.Equal("doorClosed", Session.TileAt("Layer2", 18, 16));
             s.Do("mouse 17.5 16.5", "click 1");
-            Assert.Equal("doorOpen", TileAt("Layer2", 17, 16));
-            Assert.Equal("doorClosed", TileAt("Layer2", 18, 16));
+            Assert.Equal("doorOpen", Session.TileAt("Layer2", 17, 16));
+            Assert.Equal("doorClosed", Session.TileAt("Layer2", 18, 16));
             s.Do("click 1");
-            Assert.Equal("doorClosed", TileAt("Layer2", 17, 16));
+            Assert.Equal("doorClosed", Session.TileAt("Layer2", 17, 16));
             s.Do("click 1", "key Escape", "ui Canvas/Options Panel/Save And Quit Button", "wait 2");
             var saved = File.ReadAllLines(s.SaveFile("w", "overworld", "(16, 16)", "Layer2"));
             Assert.Contains("17,16,doorOpen", saved);
@@ -63,25 +51,25 @@ public class TileObjectTests
         using (var s = new Session())
         {
             s.StartWorld("w", 1234);
-            Command(s, "give.water.1");
+            s.Command("give.water.1");
             // Dig out a grass cell (1 s), pour the water into it, then dig the cell beside it.
             s.Do("mouse 17.5 16.5", "wait 1", "click 0 55", "click 1");
-            Assert.Equal("water", TileAt("Layer1", 17, 16));
+            Assert.Equal("water", Session.TileAt("Layer1", 17, 16));
             s.Do("mouse 18.5 16.5", "wait 1", "click 0 55");
-            Assert.Null(TileAt("Layer1", 18, 16));
+            Assert.Null(Session.TileAt("Layer1", 18, 16));
             s.Do("wait 40");
-            Assert.Null(TileAt("Layer1", 18, 16));
+            Assert.Null(Session.TileAt("Layer1", 18, 16));
             s.Do("wait 10");
-            Assert.Equal("water", TileAt("Layer1", 18, 16));
+            Assert.Equal("water", Session.TileAt("Layer1", 18, 16));
 
             // More than 10 units away (still in the same chunk) the water stays put.
-            Command(s, "tp.9.9");
+            s.Command("tp.9.9");
             Map("Layer1").SetTile(new Vector3Int(17, 15, 0), null);
             s.Do("wait 100");
-            Assert.Null(TileAt("Layer1", 17, 15));
-            Command(s, "tp.16.16");
+            Assert.Null(Session.TileAt("Layer1", 17, 15));
+            s.Command("tp.16.16");
             s.Do("wait 60");
-            Assert.Equal("water", TileAt("Layer1", 17, 15));
+            Assert.Equal("water", Session.TileAt("Layer1", 17, 15));
         }
     }
 
@@ -91,19 +79,19 @@ public class TileObjectTests
         using (var s = new Session())
         {
             s.StartWorld("w", 1234);
-            Command(s, "give.hoe.1", "give.seeds.1");
+            s.Command("give.hoe.1", "give.seeds.1");
             s.Do("mouse 16.5 17.5", "key 1", "click 1");
-            Assert.Equal("farmland", TileAt("Layer1", 16, 17));
+            Assert.Equal("farmland", Session.TileAt("Layer1", 16, 17));
             s.Do("key 2", "click 1");
-            var stages = new List<string> { TileAt("Layer2", 16, 17) };
+            var stages = new List<string> { Session.TileAt("Layer2", 16, 17) };
             for (int frame = 0; frame < 4000 && stages[stages.Count - 1] != "crop2"; frame += 5)
             {
                 s.Do("wait 5");
-                if (TileAt("Layer2", 16, 17) != stages[stages.Count - 1]) stages.Add(TileAt("Layer2", 16, 17));
+                if (Session.TileAt("Layer2", 16, 17) != stages[stages.Count - 1]) stages.Add(Session.TileAt("Layer2", 16, 17));
             }
             Assert.Equal(new[] { "crop0", "crop1", "crop2" }, stages);
             s.Do("wait 100");
-            Assert.Equal("crop2", TileAt("Layer2", 16, 17));
+            Assert.Equal("crop2", Session.TileAt("Layer2", 16, 17));
         }
     }
 
@@ -113,7 +101,7 @@ public class TileObjectTests
         using (var s = new Session())
         {
             s.StartWorld("w", 1234);
-            Command(s, "tp.-32.-32");
+            s.Command("tp.-32.-32");
             s.Do("wait 40");
             var terrain = Camera.main.GetComponent<TerrainScript>();
             var seen = new HashSet<string>();
@@ -135,7 +123,7 @@ public class TileObjectTests
         using (var s = new Session())
         {
             s.StartWorld("w", 1234);
-            Command(s, "give.torch.2");
+            s.Command("give.torch.2");
             s.Do("mouse 17.5 16.5", "click 1", "mouse 15.5 16.5", "click 1", "wait 1");
             var torches = Under<LightFlickerScript>("Layer2", "torch");
             Assert.Equal(2, torches.Count);
@@ -165,7 +153,7 @@ public class TileObjectTests
             s.StartWorld("w", 1234);
             var terrain = Camera.main.GetComponent<TerrainScript>();
             Assert.Equal(0, terrain.snowParticles.particleCount);
-            Command(s, "tp.-32.-32");
+            s.Command("tp.-32.-32");
             Assert.Contains("Biome: snow", s.Screen("Canvas/Coordinates"));
             Assert.True(terrain.snowParticles.particleCount >= 200);
             float alpha = terrain.snowMaterial.color.a;
@@ -175,7 +163,7 @@ public class TileObjectTests
             s.Do("wait 100");
             Assert.InRange(terrain.snowMaterial.color.a, 0.98f, 1);
 
-            Command(s, "tp.16.16");
+            s.Command("tp.16.16");
             Assert.DoesNotContain("Biome: snow", s.Screen("Canvas/Coordinates"));
             s.Do("wait 120");
             Assert.InRange(terrain.snowMaterial.color.a, 0, 0.01f);
@@ -183,10 +171,10 @@ public class TileObjectTests
             Assert.Equal(0, terrain.snowParticles.particleCount);
 
             // Leaving during a fade-in turns that fade round at the same pace.
-            Command(s, "tp.-32.-32");
+            s.Command("tp.-32.-32");
             s.Do("wait 30");
             alpha = terrain.snowMaterial.color.a;
-            Command(s, "tp.16.16");
+            s.Command("tp.16.16");
             s.Do("wait 10");
             Assert.InRange(terrain.snowMaterial.color.a, alpha - 0.2f, alpha - 0.1f);
         }

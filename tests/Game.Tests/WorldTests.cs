@@ -24,10 +24,6 @@ public class WorldTests
             .Select(t => t == null ? "-" : t.name).ToArray();
     }
 
-    static void Command(Session s, string command)
-    {
-        s.Do("key Period", "type Canvas/Command Panel/Input Field " + command, "key Escape");
-    }
 
     [Fact]
     public void LoadingAWorldRestoresSeedPlayerDimensionTimeStatsAndInventory()
@@ -69,11 +65,11 @@ public class WorldTests
         using (var s = new Session())
         {
             s.StartWorld("walk", 1234);
-            Command(s, "clear");
+            s.Command("clear");
             var left = new Vector2Int(-16, 0);
             var tiles = Tiles(left);
             Player.GetComponent<BuildSystem>().DropItem(Files.itemList.First(i => i.name == "sword"), 37, new Vector3(-8, 8, 0));
-            Command(s, "spawn.Dog.-8.4");
+            s.Command("spawn.Dog.-8.4");
             var dog = GameObject.Find("Entity Parent").GetComponentsInChildren<EntityScript>().Last();
             dog.SetHealth(7);
 
@@ -106,8 +102,8 @@ public class WorldTests
         using (var s = new Session())
         {
             s.StartWorld("keep", 1234);
-            Command(s, "give.sword.1");
-            Command(s, "hunger.9");
+            s.Command("give.sword.1");
+            s.Command("hunger.9");
             s.Do("key D 10", "key Escape");
             var position = Player.position;
             var chunks = Terrain.ActiveChunks.ToList();
@@ -126,7 +122,7 @@ public class WorldTests
             Assert.Equal(16, chunks.Count);
 
             s.Do("ui Canvas/Save Files Grid/PlayWorldButton(Clone)/Name", "wait 5");
-            Command(s, "hunger.4");
+            s.Command("hunger.4");
             s.Do("quit");
             Assert.Equal("4", File.ReadAllLines(s.SaveFile("keep", "playerdata", "playerstats"))[4]);
         }
@@ -141,7 +137,7 @@ public class WorldTests
             var player = Player.gameObject;
             Files.SaveObjectPosition(player, "playerdata/marker");
             Assert.Equal("16.5,16.5,0\n", File.ReadAllText(s.SaveFile("marks", "playerdata", "marker")));
-            Command(s, "tp.3.4");
+            s.Command("tp.3.4");
             Files.LoadObjectPosition(player, "playerdata/marker");
             Assert.Equal(new Vector3(16.5f, 16.5f, 0), Player.position);
             Files.LoadObjectPosition(player, "playerdata/nothing");
@@ -156,7 +152,7 @@ public class WorldTests
         {
             // Seed 1234 has a cave entrance over a cave exit in chunk (208, -272), both at its cell (8, 8).
             s.StartWorld("deep", 1234);
-            Command(s, "tp.216.-264");
+            s.Command("tp.216.-264");
             s.Do("wait 40", "mouse 216.5 -263.5", "click 1");
 
             var cell = new Vector3Int(216, -264, 0);
@@ -243,7 +239,7 @@ public class WorldTests
         using (var s = new Session())
         {
             s.StartWorld("rush", 1234);
-            Command(s, "tp.215.-264");
+            s.Command("tp.215.-264");
             s.Do("wait 40", "key D 12", "mouse 216.5 -263.5");
             Assert.NotEmpty(Files.chunksToLoadOrSave);
             s.Do("click 1");
