@@ -83,7 +83,6 @@ public static class Scenes
         slot.rank = rank;
         slot.isEquipmentSlot = false;
         RightClickButtonScript right = go.AddComponent<RightClickButtonScript>();
-        if (right.rightClick == null) right.rightClick = new UnityEvent();
         right.rightClick.AddListener(slot, "ClickedSlot", true);
         button.onClick.AddListener(slot, "ClickedSlot", false);
         Hover(go, tip);
