@@ -45,6 +45,9 @@ public class MinimapScript : MonoBehaviour
         TerrainScript terrain = Camera.main.GetComponent<TerrainScript>();
 
 		for (int i = 0; i < terrain.ActiveChunks.Count; i++) {
+            // A chunk still waiting in the load queue is not captured: the capture would create
+            // its folder, and LoadChunk would then read it as a saved chunk.
+            if (fileManager.chunksToLoadOrSave.Exists(c => c.isLoad && c.coordinates == terrain.ActiveChunks[i])) continue;
             string contentPath = Application.dataPath + "/SaveFiles/" + fileManager.SaveFileName + "/" + fileManager.dimension + "/" + terrain.ActiveChunks[i];
             Capture(terrain.ActiveChunks[i], contentPath + "/capture.png");
         }

@@ -56,7 +56,10 @@ public class WaterScript : MonoBehaviour
     }
     void PlaceTile()
     {
-        map.SetTile(cellPos, tile);
+        // The cell is filled only if it still holds what Update found there, since a chunk load
+        // may have put a tile in it meanwhile.
+        if(map.GetTile(cellPos) == overwriteTile)
+            map.SetTile(cellPos, tile);
         pause = false;
     }
     /// <summary>

@@ -70,6 +70,13 @@ public class TileObjectTests
             s.Command("tp.16.16");
             s.Do("wait 60");
             Assert.Equal("water", Session.TileAt("Layer1", 17, 15));
+
+            // A tile put into the cell during the delay (as a chunk load does) is left alone.
+            Map("Layer1").SetTile(new Vector3Int(19, 16, 0), null);
+            s.Do("wait 10");
+            Map("Layer1").SetTile(new Vector3Int(19, 16, 0), Camera.main.GetComponent<SaveFileManager>().Tiles.Find(t => t.name == "sand"));
+            s.Do("wait 60");
+            Assert.Equal("sand", Session.TileAt("Layer1", 19, 16));
         }
     }
 

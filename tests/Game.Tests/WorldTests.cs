@@ -252,4 +252,20 @@ public class WorldTests
                     Assert.NotEmpty(File.ReadAllLines(Path.Combine(chunk, "Layer1")));
         }
     }
+
+    [Fact]
+    public void MapOpenedWhileChunksAreQueuedLeavesLoadingAndSavingAsTheyAre()
+    {
+        using (var s = new Session())
+        {
+            s.StartWorld("glance", 1234);
+            s.Command("tp.300.300");
+            s.Do("key M", "wait 5", "key M", "wait 50");
+            Assert.Empty(Files.chunksToLoadOrSave);
+            Assert.NotEmpty(File.ReadAllLines(s.SaveFile("glance", "overworld", "(16, 16)", "Layer1")));
+            s.Do("quit");
+            Assert.DoesNotContain("ERROR", s.Log);
+            Assert.True(File.Exists(s.SaveFile("glance", "timestamp")));
+        }
+    }
 }
