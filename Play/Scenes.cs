@@ -438,6 +438,8 @@ public static class Scenes
         openCrafting.onClick.AddListener(craftingPanel, "SetActive", true);
         Button closeCrafting = ButtonObj("CloseCrafting", craftingPanelButton.transform, "Close Crafting");
         closeCrafting.onClick.AddListener(craftingPanel, "SetActive", false);
+        openCrafting.onClick.AddListener(inventorySystem.OpenInventory);
+        closeCrafting.onClick.AddListener(inventorySystem.CloseInventory);
 
         GameObject recipeGrid = UI("Recipe Grid", craftingPanel.transform);
         GameObject selectedRecipePanel = UI("Selected Recipe Panel", craftingPanel.transform);

@@ -333,6 +333,8 @@ public class BuildSystem : MonoBehaviour
 				
 				StartCoroutine(FlashHighlight(Color.green));
 				
+				// The refresh after placing is not a move onto a new cell, so it places nothing more.
+				previousMouseCell = mouseCell;
 				UpdateMouseCell();
 				UpdateSelectedItem();
 			}
@@ -374,13 +376,14 @@ public class BuildSystem : MonoBehaviour
 		}
 
 		// Holding the button while moving restarts mining on the new cell, allowing drag-mining.
-		if(Input.GetMouseButton(0) && mouseCell != previousMouseCell)
+		// On the frame the button goes down, Update starts it instead.
+		if(Input.GetMouseButton(0) && !Input.GetMouseButtonDown(0) && mouseCell != previousMouseCell)
 		{
 			UpdateSelectedItem();
 			StartCoroutine("HoldingLeftClick");
 		}
 
-		if(Input.GetMouseButton(1))
+		if(Input.GetMouseButton(1) && !Input.GetMouseButtonDown(1) && mouseCell != previousMouseCell)
 		{
 			RightClick();
 		}

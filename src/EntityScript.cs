@@ -15,9 +15,8 @@ public class EntityScript : MonoBehaviour
     /// <summary> Checks if entity should be destroyed </summary>
     public void UpdateHealth()
     {
-        // Runs on every health change, so drops and the death coroutine start again each time
-        // health is changed while at or below zero; isDead is set but not checked here.
-        if(health <= 0)
+        // Runs on every health change; isDead keeps the drops and the death coroutine to once.
+        if(health <= 0 && !isDead)
         {
             for(int i = 0; i < entityDrops.Count; i++)
             {

@@ -113,8 +113,9 @@ public class SaveFileManager : MonoBehaviour
 
         string containerDirectory = Directory.GetParent(path).ToString();
 
-        // ReadAllLines throws if this chest never had its file written, for example when it is
-        // destroyed without being opened and closed.
+        // A chest that never had its file written, for example one destroyed without being opened
+        // and closed, holds nothing to drop.
+        if (!File.Exists(path)) return;
         string[] lines = File.ReadAllLines(path);
         // Line i fills slot i, so a file with more lines than the container has slots throws here.
         for (int i = 0; i < lines.Length; i++)

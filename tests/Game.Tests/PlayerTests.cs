@@ -77,7 +77,8 @@ public class PlayerTests
         using (var s = World())
         {
             Give(s, "axe", 1);
-            s.Do("mouse 10.5 17.5", "wait 1", "click 0 45");
+            // The mouse reaches the cell on the frame the button goes down: still one routine.
+            s.Do("mouse 10.5 17.5", "click 0 45");
             Assert.Equal("tree", TileAt(2, 14, 17));
             s.Do("click 0 51");
             Assert.Null(TileAt(2, 14, 17));
@@ -118,6 +119,21 @@ public class PlayerTests
             s.Do("key 2", "mouse 16.5 15.5", "wait 1", "click 1");
             Assert.Equal("path", TileAt(1, 16, 15));
             Assert.Equal(59, Slot(1).durability);
+        }
+    }
+
+    [Fact]
+    public void OneRightClickPlacesOnceAndHoldingPlacesOnceOnEachCellEntered()
+    {
+        using (var s = World())
+        {
+            Give(s, "longGrass", 5);
+            s.Do("mouse 17.5 16.5", "click 1");
+            Assert.Equal("longGrass", TileAt(2, 17, 16));
+            Assert.Equal(4, Slot(0).amount);
+            s.Do("drag 1 18.5 16.5 3");
+            Assert.Equal("longGrass", TileAt(2, 18, 16));
+            Assert.Equal(2, Slot(0).amount);
         }
     }
 
@@ -222,6 +238,20 @@ public class PlayerTests
             Assert.Equal(4, Ground("wood"));
             Assert.Equal(1, Ground("chest"));
             Assert.False(File.Exists(file));
+            Assert.DoesNotContain("exception", s.Log);
+        }
+    }
+
+    [Fact]
+    public void AChestNeverOpenedBreaksOnceLikeAnyTile()
+    {
+        using (var s = World())
+        {
+            Give(s, "chest", 1);
+            Give(s, "axe", 1);
+            s.Do("mouse 18.5 18.5", "wait 1", "click 1", "key 2", "click 0 60", "wait 5");
+            Assert.Null(TileAt(2, 18, 18));
+            Assert.Equal(1, Ground("chest") + GameAssets.Inventory.GetAmount(GameAssets.Item("chest")));
             Assert.DoesNotContain("exception", s.Log);
         }
     }
@@ -358,6 +388,8 @@ public class PlayerTests
         {
             Give(s, "craftingTable", 1);
             Give(s, "furnace", 1);
+            Give(s, "ironOre", 2);
+            Give(s, "coal", 2);
             s.Do("mouse 17.5 16.5", "wait 1", "click 1", "click 1");
             var grid = GameObject.Find("Canvas/InventoryPanel/CraftingPanel/Recipe Grid").transform;
             Assert.Equal(22, grid.childCount);
@@ -366,6 +398,11 @@ public class PlayerTests
             grid = GameObject.Find("Canvas/InventoryPanel/CraftingPanel/Recipe Grid").transform;
             Assert.Equal(2, grid.childCount);
             Assert.Equal("ironIngot", grid.GetChild(0).GetComponent<CraftButtonScript>().recipe.name);
+
+            // Reopened by hand, the furnace's selected recipe is gone.
+            s.Do("ui Canvas/InventoryPanel/CraftingPanel/Recipe Grid/CraftingSlot(Clone)", "ui Canvas/InventoryPanel/CraftingPanel/Craft Button",
+                "key E", "key E", "ui Canvas/InventoryPanel/CraftingPanelButton/OpenCrafting", "ui Canvas/InventoryPanel/CraftingPanel/Craft Button");
+            Assert.Equal(1, GameAssets.Inventory.GetAmount(GameAssets.Item("ironIngot")));
         }
     }
 }

@@ -85,7 +85,11 @@ public class SurvivalTests
             Assert.True(entity.animator.GetBool("isDying"));
             var drop = GameObject.Find("Entity Parent/GroundItem(Clone)");
             Assert.Equal("rawMeat", drop.GetComponent<GroundItemScript>().item.name);
-            s.Do("wait 45");
+            // A hit while it is dying drops nothing more.
+            s.Do("wait 20", "mouse " + dog.transform.position.x + " " + dog.transform.position.y, "key Space", "wait 15");
+            Assert.Equal(-6, entity.health);
+            Assert.Equal(1, Count("GroundItem") + Combat.inventory.GetAmount(drop.GetComponent<GroundItemScript>().item));
+            s.Do("wait 8");
             Assert.True(dog != null);
             s.Do("wait 5");
             Assert.True(dog == null);
