@@ -10,10 +10,15 @@ public class BedScript : MonoBehaviour
         GameEvents.current.onInteractWithTile += InteractWithTile;
     }
 
+    void OnDestroy()
+    {
+        GameEvents.current.onInteractWithTile -= InteractWithTile;
+    }
+
     public void InteractWithTile(Vector3Int cell)
     {
         // Tile objects sit at cell + 0.5, so subtracting 0.5 recovers the cell. The this != null
-        // check skips destroyed beds that are still subscribed to the event.
+        // check skips a bed that is already destroyed.
         if (this != null && cell.x == this.transform.position.x - 0.5f && cell.y == this.transform.position.y - 0.5f)
         {
             Debug.Log("Spawn point set to :" + this.transform.position);

@@ -9,6 +9,11 @@ public class CloseMenuScript : MonoBehaviour
 		GameEvents.current.onCloseAllMenus += CloseAllMenus;
     }
 
+    void OnDestroy()
+    {
+		GameEvents.current.onCloseAllMenus -= CloseAllMenus;
+    }
+
 	/// <summary>
 	/// Menus flagged deleteMe are destroyed once; the flag guards against repeated close events;
 	/// others just hide.

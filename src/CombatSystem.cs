@@ -464,7 +464,7 @@ public class CombatSystem : MonoBehaviour
         }
         // No free neighbour found: the blocking tile's item is looked up by its origin tile and
         // its drops are spawned before the gravestone replaces it. If no item lists this tile,
-        // tileItem stays null and the cast below throws.
+        // nothing drops.
         if (standingOnLayer.GetTile(tilePos) != null)
         {
             ItemObject tileItem = null;
@@ -480,7 +480,7 @@ public class CombatSystem : MonoBehaviour
                     }
                 }
             }
-            for (int i = 0; i < ((TileObject)tileItem).itemsToGive.Count; i++)
+            for (int i = 0; tileItem != null && i < ((TileObject)tileItem).itemsToGive.Count; i++)
             {
                 ItemObject item = ((TileObject)tileItem).itemsToGive[i].item;
                 if (Random.value <= ((TileObject)tileItem).itemsToGive[i].probability)

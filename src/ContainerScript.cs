@@ -17,6 +17,12 @@ public class ContainerScript : MonoBehaviour
         cell.y = (int)(transform.position.y - 0.5f);
     }
 
+    void OnDestroy()
+    {
+        GameEvents.current.onInteractWithTile -= InteractWithTile;
+        GameEvents.current.onBreakTile -= BreakTile;
+    }
+
     public void InteractWithTile(Vector3Int _cell)
     {
         if(this != null)

@@ -11,6 +11,11 @@ public class CraftingTableScript : MonoBehaviour
         GameEvents.current.onInteractWithTile += InteractWithTile;
     }
 
+    void OnDestroy()
+    {
+        GameEvents.current.onInteractWithTile -= InteractWithTile;
+    }
+
     public void InteractWithTile(Vector3Int cell)
     {
         // Matches the interacted cell using the +0.5 tile-centre offset.

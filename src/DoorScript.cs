@@ -15,6 +15,11 @@ public class DoorScript : MonoBehaviour
         GameEvents.current.onInteractWithTile += InteractWithTile;
     }
 
+    void OnDestroy()
+    {
+        GameEvents.current.onInteractWithTile -= InteractWithTile;
+    }
+
     public void InteractWithTile(Vector3Int cell)
     {
         if (this != null && cell.x == this.transform.position.x - 0.5f && cell.y == this.transform.position.y - 0.5f)

@@ -114,21 +114,14 @@ public class InventoryObject : ScriptableObject
             }
 
             // player's inventory is full, throw item on the ground
-            int dur = 0;
-            
-            if(_item.type == ItemType.Tool || _item.type == ItemType.Equipment)
-            {
-                if(_item.type == ItemType.Tool)
-                    dur = ((ToolObject)_item).durability;
-                else
-                    dur = ((EquipmentObject)_item).durability;
-            }
+            int dur = _durability;
             GameObject player = GameObject.Find("Player");
             // Any units left over are dropped one at a time at the player's position.
             for(int i = 0; i < _amount; i++)
             {
                 player.GetComponent<BuildSystem>().DropItem(_item, dur, player.transform.position);
             }
+            UpdateDisplay();
         }
     }
 

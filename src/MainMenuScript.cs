@@ -30,6 +30,9 @@ public class MainMenuScript : MonoBehaviour
         // still exist while the new ones are added.
         foreach (Transform child in saveFilesGrid.transform)
         {
+            // The icon textures were made for these entries, so they go with them.
+            foreach (RawImage icon in child.GetComponentsInChildren<RawImage>())
+                Destroy(icon.texture);
             Destroy(child.gameObject);
         }
 

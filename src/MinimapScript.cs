@@ -79,6 +79,7 @@ public class MinimapScript : MonoBehaviour
         }
 
         foreach (Transform child in map.transform) {
+            Destroy(child.GetComponent<RawImage>().texture);
             Destroy(child.gameObject);
         }
 

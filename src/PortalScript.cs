@@ -12,6 +12,11 @@ public class PortalScript : MonoBehaviour
         GameEvents.current.onInteractWithTile += InteractWithTile;
     }
 
+    void OnDestroy()
+    {
+        GameEvents.current.onInteractWithTile -= InteractWithTile;
+    }
+
     public void InteractWithTile(Vector3Int cell)
     {
         if (this != null && touching && cell.x == this.transform.position.x - 0.5f && cell.y == this.transform.position.y - 0.5f)

@@ -5,6 +5,7 @@ using UnityEngine.Tilemaps;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 using Unity.Burst;
 
 [BurstCompile]
@@ -340,9 +341,9 @@ public class SaveFileManager : MonoBehaviour
         // LoadPlayerData reads them by index.
         string path = Application.dataPath + "/SaveFiles/" + SaveFileName + "/playerdata/playerstats";
         string contents = "";
-        // Floats are written with the current culture, so the file is only read correctly under a
-        // culture whose decimal separator is not a comma.
-        contents += player.transform.position.x + "," + player.transform.position.y + "," + player.transform.position.z + "\n";
+        // Floats are written and read with the invariant culture, so a comma only ever separates
+        // them.
+        contents += player.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + player.transform.position.y.ToString(CultureInfo.InvariantCulture) + "," + player.transform.position.z.ToString(CultureInfo.InvariantCulture) + "\n";
         contents += dimension+ "\n";
         contents += gameObject.GetComponent<DayNightCycle>().time + "\n";
         CombatSystem player_combatsystem = player.GetComponent<CombatSystem>();
@@ -355,7 +356,7 @@ public class SaveFileManager : MonoBehaviour
     public void SetSpawnPoint(Vector3 pos)
     {
         string path = Application.dataPath + "/SaveFiles/" + SaveFileName + "/playerdata/spawnpoint";
-        string contents = pos.x + "," + pos.y;
+        string contents = pos.x.ToString(CultureInfo.InvariantCulture) + "," + pos.y.ToString(CultureInfo.InvariantCulture);
         contents += "\n" + dimension;
         File.WriteAllText(path, contents);
     }
@@ -372,14 +373,14 @@ public class SaveFileManager : MonoBehaviour
         string[] lines = File.ReadAllLines(path);
         dimension = lines[1];
         string[] cords = lines[0].Split(',');
-        return new Vector3(float.Parse(cords[0]), float.Parse(cords[1]), 0);
+        return new Vector3(float.Parse(cords[0], CultureInfo.InvariantCulture), float.Parse(cords[1], CultureInfo.InvariantCulture), 0);
     }
 
     public void SaveObjectPosition(GameObject obj, string path)
     {
         path = Application.dataPath + "/SaveFiles/" + SaveFileName + "/" + path;
         string contents = "";
-        contents += obj.transform.position.x + "," + obj.transform.position.y + "," + obj.transform.position.z + "\n";
+        contents += obj.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + obj.transform.position.y.ToString(CultureInfo.InvariantCulture) + "," + obj.transform.position.z.ToString(CultureInfo.InvariantCulture) + "\n";
         File.WriteAllText(path, contents);
         Debug.Log("Saved game object position: " + obj.name + "  path: " + path);
     }
@@ -408,9 +409,9 @@ public class SaveFileManager : MonoBehaviour
             terrainScript.hasFoundSuitableSpawn = true;
             string[] lines = File.ReadAllLines(path);
             string[] tokens = lines[0].Split(',');
-            float x = float.Parse(tokens[0]);
-            float y = float.Parse(tokens[1]);
-            float z = float.Parse(tokens[2]);
+            float x = float.Parse(tokens[0], CultureInfo.InvariantCulture);
+            float y = float.Parse(tokens[1], CultureInfo.InvariantCulture);
+            float z = float.Parse(tokens[2], CultureInfo.InvariantCulture);
 
             int dimension_time = int.Parse(lines[2]);
 
@@ -441,9 +442,9 @@ public class SaveFileManager : MonoBehaviour
         else
         {
             string[] tokens = File.ReadAllText(path).Split(',');
-            float x = float.Parse(tokens[0]);
-            float y = float.Parse(tokens[1]);
-            float z = float.Parse(tokens[2]);
+            float x = float.Parse(tokens[0], CultureInfo.InvariantCulture);
+            float y = float.Parse(tokens[1], CultureInfo.InvariantCulture);
+            float z = float.Parse(tokens[2], CultureInfo.InvariantCulture);
             obj.transform.position = new Vector3(x, y, z);
         }
         Debug.Log("Loaded game object position: " + obj.name + "  path: " + path);
@@ -657,7 +658,7 @@ public class SaveFileManager : MonoBehaviour
             contents += entityScript.prefabName + "\n";
 
             // position
-            contents += entity.transform.position.x + "," + entity.transform.position.y + "\n";
+            contents += entity.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + entity.transform.position.y.ToString(CultureInfo.InvariantCulture) + "\n";
 
             // parameters
             if (entityScript.isGroundItem)
@@ -728,7 +729,7 @@ public class SaveFileManager : MonoBehaviour
 
                 // position
                 string[] positionTokens = lines[1].Split(',');
-                Vector3 position = new Vector3(float.Parse(positionTokens[0]), float.Parse(positionTokens[1]), 0);
+                Vector3 position = new Vector3(float.Parse(positionTokens[0], CultureInfo.InvariantCulture), float.Parse(positionTokens[1], CultureInfo.InvariantCulture), 0);
                 GameObject entityInstance = Instantiate(prefab, entityParent.transform);
                 entityInstance.transform.position = position;
 
@@ -751,8 +752,8 @@ public class SaveFileManager : MonoBehaviour
                     if (groundItemScript.item == null)
                     {
                         Debug.LogError("Error loading ground item entity. Item named \"" + itemName + "\" was not found");
-                        // The instance is already spawned at this point, so an unknown item leaves
-                        // a ground item with a null item.
+                        // The instance is already spawned at this point, so it is removed again.
+                        Destroy(entityInstance);
                         continue;
                     }
                     groundItemScript.durability = durability;

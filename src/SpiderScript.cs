@@ -104,8 +104,9 @@ public class SpiderScript : MonoBehaviour
                     {
                         Debug.Log("TEST WHILE LOOP TOO LONG");
                     }
-                    // A wander target outside the world bounds kills the spider.
-                    entityScript.SetHealth(0);
+                    // A spider whose redrawn target is still outside the world bounds is killed.
+                    if (!terrainScript.IsPositionWithinWorldBounds(targetPos))
+                        entityScript.SetHealth(0);
                 }
             }
             if (currentPath != null)

@@ -43,6 +43,11 @@ public class StorageSlotScript : MonoBehaviour
         UpdateToolTip();
     }
 
+    void OnDestroy()
+    {
+        GameEvents.current.onUpdateToolTips -= UpdateToolTip;
+    }
+
     public void ClickedSlot(bool isRightClick)
     {
         SwapSlotData swapSlot;
@@ -58,8 +63,7 @@ public class StorageSlotScript : MonoBehaviour
 
     private void UpdateToolTip()
     {
-        // The handler stays subscribed after this object is destroyed, so a destroyed slot must
-        // ignore the event.
+        // A slot that is already destroyed ignores the event.
         if (!this)
             return;
 

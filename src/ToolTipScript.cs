@@ -22,6 +22,12 @@ public class ToolTipScript : MonoBehaviour
 
     }
 
+    void OnDestroy()
+    {
+        GameEvents.current.onUpdateToolTips -= UpdateTooltips;
+        GameEvents.current.onSetPauseInput -= SetPauseInput;
+    }
+
 
     //Functions
     void UpdateTooltips()

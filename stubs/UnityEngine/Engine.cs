@@ -263,7 +263,7 @@ namespace UnityEngine
                         go.transform.parentTransform = null;
                         MarkDestroyed(go);
                     }
-                    else if (o is Component comp) { comp.destroyed = true; comp.gameObject.components.Remove(comp); }
+                    else if (o is Component comp) { Destroyed(comp); comp.gameObject.components.Remove(comp); }
                     else o.destroyed = true;
                 }
             }
@@ -287,9 +287,16 @@ namespace UnityEngine
 
         static void MarkDestroyed(GameObject go)
         {
+            foreach (var c in go.components.ToArray()) Destroyed(c);
             go.destroyed = true;
-            foreach (var c in go.components) c.destroyed = true;
             foreach (var child in go.transform.children) MarkDestroyed(child.gameObject);
+        }
+
+        /// <summary> A behaviour that woke gets OnDestroy before it is gone, as in Unity. </summary>
+        static void Destroyed(Component c)
+        {
+            if (c is MonoBehaviour m && m.awoken && !m.destroyed) Call(m, "OnDestroy");
+            c.destroyed = true;
         }
 
         internal static void RequestSceneLoad(int index) { sceneToLoad = index; }

@@ -285,6 +285,22 @@ public class SurvivalTests
         }
     }
 
+    [Fact]
+    public void DeathAmongTilesThatNoItemListsStillLeavesAGravestoneAndRespawns()
+    {
+        using (var s = Start("walled"))
+        {
+            var wall = ScriptableObject.CreateInstance<Tile>();
+            for (int x = 15; x <= 17; x++)
+                for (int y = 15; y <= 17; y++) Layer2.SetTile(new Vector3Int(x, y, 0), wall);
+            s.Command("give.apple.3", "health.0");
+            Assert.Equal("gravestone", Layer2.GetTile(new Vector3Int(16, 16, 0)).name);
+            Assert.True(File.Exists(s.SaveFile("walled", "overworld", "Containers", "(16, 16, 0)")));
+            Assert.Equal(20, Combat.playerHealth);
+            Assert.DoesNotContain("exception", s.Log);
+        }
+    }
+
     // Runs frames until the clock ticks, so that the next frames stay within one game minute.
     static void Tick(Session s)
     {

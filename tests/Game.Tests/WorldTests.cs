@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -85,6 +86,7 @@ public class WorldTests
             Assert.Null(Terrain.Layer1.GetTile(new Vector3Int(-8, 8, 0)));
             Assert.NotNull(Terrain.Layer1.GetTile(new Vector3Int(50, 8, 0)));
 
+            File.WriteAllText(s.SaveFile("walk", "overworld", left.ToString(), "Entities", "Lost"), "GroundItem\n-8,8\nnothing\n0\n");
             s.Do("key A 80", "wait 10");
             Assert.Contains(left, Terrain.ActiveChunks);
             Assert.Equal(tiles, Tiles(left));
@@ -142,6 +144,36 @@ public class WorldTests
             Assert.Equal(new Vector3(16.5f, 16.5f, 0), Player.position);
             Files.LoadObjectPosition(player, "playerdata/nothing");
             Assert.Equal(Vector3.zero, Player.position);
+        }
+    }
+
+    [Fact]
+    public void PositionsSavedUnderACultureWithDecimalCommasLoadBackTheSame()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        var commas = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        commas.NumberFormat.NumberDecimalSeparator = ",";
+        CultureInfo.CurrentCulture = commas;
+        try
+        {
+            using (var s = new Session())
+            {
+                s.StartWorld("commas", 1234);
+                s.Command("clear");
+                Player.GetComponent<BuildSystem>().DropItem(Files.itemList.First(i => i.name == "apple"), 0, new Vector3(28, 28, 0));
+                var dropped = GameObject.Find("Entity Parent").GetComponentInChildren<GroundItemScript>().transform.position;
+                Files.SetSpawnPoint(new Vector3(17.5f, 16.5f, 0));
+                s.Do("key Escape", "ui Canvas/Options Panel/Save And Quit Button", "wait 2");
+                s.Do("ui Canvas/Save Files Grid/PlayWorldButton(Clone)/Name", "wait 5");
+
+                Assert.Equal(new Vector3(16.5f, 16.5f, 0), Player.position);
+                Assert.Equal(dropped, GameObject.Find("Entity Parent").GetComponentsInChildren<GroundItemScript>().Single().transform.position);
+                Assert.Equal(new Vector3(17.5f, 16.5f, 0), Files.GetSpawnPoint(out _));
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
         }
     }
 
@@ -211,11 +243,13 @@ public class WorldTests
             Assert.Equal(before.x - 40, cam.transform.position.x, 3);
             Assert.Equal(before.y, cam.transform.position.y, 3);
 
+            var textures = chunks.GetComponentsInChildren<RawImage>().Select(image => image.texture).ToList();
             s.Do("key M");
             Assert.Null(GameObject.Find("Canvas/Map Panel"));
             Assert.False(cam.GetComponent<MapNavigationScript>().enabled);
             s.Do("key M");
             Assert.Equal(16, chunks.childCount);
+            Assert.All(textures, texture => Assert.True(texture == null));
         }
     }
 
