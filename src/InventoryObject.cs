@@ -114,12 +114,11 @@ public class InventoryObject : ScriptableObject
             }
 
             // player's inventory is full, throw item on the ground
-            int dur = _durability;
             GameObject player = GameObject.Find("Player");
             // Any units left over are dropped one at a time at the player's position.
             for(int i = 0; i < _amount; i++)
             {
-                player.GetComponent<BuildSystem>().DropItem(_item, dur, player.transform.position);
+                player.GetComponent<BuildSystem>().DropItem(_item, _durability, player.transform.position);
             }
             UpdateDisplay();
         }
