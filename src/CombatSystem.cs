@@ -152,22 +152,22 @@ public class CombatSystem : MonoBehaviour
                     // value.
                     if (Random.value >= tool.attackDamage - Mathf.FloorToInt(tool.attackDamage))
                     {
-                        damage += (int)Mathf.FloorToInt(tool.attackDamage);
+                        damage += Mathf.FloorToInt(tool.attackDamage);
                     }
                     else
                     {
-                        damage += (int)Mathf.CeilToInt(tool.attackDamage);
+                        damage += Mathf.CeilToInt(tool.attackDamage);
                     }
                     // Same stochastic rounding applied after scaling by strength: damage 3 at
                     // strength 150 gives 4.5, so 4 or 5 with equal odds. Strength 0 makes every
                     // attack deal 0.
                     if (Random.value >= damage * (strength / 100f) - Mathf.FloorToInt(damage * (strength / 100f)))
                     {
-                        damage = (int)Mathf.FloorToInt(damage * (strength / 100f));
+                        damage = Mathf.FloorToInt(damage * (strength / 100f));
                     }
                     else
                     {
-                        damage = (int)Mathf.CeilToInt(damage * (strength / 100f));
+                        damage = Mathf.CeilToInt(damage * (strength / 100f));
                     }
                 
                 
@@ -378,11 +378,11 @@ public class CombatSystem : MonoBehaviour
             // zero.
             if (Random.value >= amount * (100f / protection) -  Mathf.FloorToInt(amount * (100f / protection)))
             {
-                amount = (int)Mathf.FloorToInt(amount * (100f / protection));
+                amount = Mathf.FloorToInt(amount * (100f / protection));
             }
             else
             {
-                amount = (int)Mathf.CeilToInt(amount * (100f / protection));
+                amount = Mathf.CeilToInt(amount * (100f / protection));
             }
             // Every hit costs one durability on each worn armour piece in slots 20, 21, 22 and 24;
             // slot 23 (shield) is left out. A piece at 0 durability is removed from its slot.

@@ -33,7 +33,7 @@ public class MinimapScript : MonoBehaviour
     }
 
     int roundToNearestN(float a, int b) {
-        return b * Mathf.RoundToInt(a / (float)b);
+        return b * Mathf.RoundToInt(a / b);
     }
     
 
