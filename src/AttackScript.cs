@@ -18,8 +18,7 @@ public class AttackScript : MonoBehaviour
 
 	void Start()
 	{	
-		var target = targetPos;
-        var angle = Mathf.Atan2(target.y - transform.position.y, target.x - transform.position.x);
+        var angle = Mathf.Atan2(targetPos.y - transform.position.y, targetPos.x - transform.position.x);
         var angleDegrees = Mathf.Rad2Deg * angle;
         transform.rotation = Quaternion.Euler(0f, 0f, angleDegrees);
         // Atan2 angle is measured from +x; the -90 turns it so transform.up points at the target,

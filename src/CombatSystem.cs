@@ -494,7 +494,6 @@ public class CombatSystem : MonoBehaviour
 
         string saveFileName = GameObject.Find("Main Camera").GetComponent<SaveFileManager>().SaveFileName;
         string dimension = GameObject.Find("Main Camera").GetComponent<SaveFileManager>().dimension;
-        InventoryObject inventory = this.inventory;
         // The gravestone contents file is named after the tile position, so a later death on the
         // same tile in the same dimension overwrites it.
         string containerPath = Application.dataPath + "/SaveFiles/" + saveFileName + "/" + dimension + "/Containers/" + tilePos;
