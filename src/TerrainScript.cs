@@ -113,8 +113,8 @@ public class TerrainScript : MonoBehaviour
     /// </summary>
     public bool IsPositionWithinWorldBounds(Vector3 pos)
     {
-        if (pos.x < nearestChunk.x + renderDistance * chunksize && pos.x > nearestChunk.x - renderDistance * 16 && 
-            pos.y < nearestChunk.y + renderDistance * chunksize && pos.y > nearestChunk.y - renderDistance * 16 )
+        if (pos.x < nearestChunk.x + renderDistance * chunksize && pos.x > nearestChunk.x - renderDistance * chunksize && 
+            pos.y < nearestChunk.y + renderDistance * chunksize && pos.y > nearestChunk.y - renderDistance * chunksize )
         {
             return true;
         }
