@@ -129,9 +129,9 @@ public class TerrainScript : MonoBehaviour
     {
         while (saveFileManager.chunksToLoadOrSave.Count > 0)
             saveFileManager.Update();
-        for (int _ = 0; _ < ActiveChunks.Count; _++)
+        for (int i = 0; i < ActiveChunks.Count; i++)
         {
-            saveFileManager.SaveChunk(ActiveChunks[_]);
+            saveFileManager.SaveChunk(ActiveChunks[i]);
         }
         saveFileManager.dimension = dim;
         GameEvents.current.WarpDimension(dim);
@@ -347,11 +347,11 @@ public class TerrainScript : MonoBehaviour
             return;
         }
 
-        foreach (var item in tilemaps)
+        foreach (var tilemap in tilemaps)
         {
             // Each tilemap reads a file named after that tilemap from the structure's folder. Each
             // line is "x,y,tileName", with x and y relative to the chunk origin.
-            var fileContents = File.ReadAllLines(Application.dataPath + "/Resources/Structures/" + name + "/" + item.name);
+            var fileContents = File.ReadAllLines(Application.dataPath + "/Resources/Structures/" + name + "/" + tilemap.name);
 
             for (var i = 0; i < fileContents.Length; i++)
             {
@@ -369,11 +369,11 @@ public class TerrainScript : MonoBehaviour
                 TileBase tile = null;
                 // The tile is found by name among the save manager's tiles. If no name matches,
                 // tile stays null and the cell is cleared.
-                foreach (var iten in saveFileManager.Tiles)
+                foreach (var t in saveFileManager.Tiles)
                 {
-                    if (iten.name == tileName)
+                    if (t.name == tileName)
                     {
-                        tile = iten;
+                        tile = t;
                         break;
                     }
                 }
@@ -381,11 +381,11 @@ public class TerrainScript : MonoBehaviour
                 // Placeholder cells in a structure file erase whatever the terrain painted there.
                 if(tile == Placeholder)
                 {
-                    item.SetTile(position, null);
+                    tilemap.SetTile(position, null);
                 }
                 else
                 {
-                    item.SetTile(position, tile);
+                    tilemap.SetTile(position, tile);
                 }
             }
         }
