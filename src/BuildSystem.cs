@@ -166,12 +166,12 @@ public class BuildSystem : MonoBehaviour
 			if(!((TileObject)selectedItem).mustUseTool || (inventory.itemInHand != null && inventory.itemInHand.type == ItemType.Tool && ((ToolObject)inventory.itemInHand).toolType == ((TileObject)selectedItem).toolUsed && ((TileObject)selectedItem).miningLevelRequired <= ((ToolObject)inventory.itemInHand).miningLevel))
 			timeHoldingLeftClick += Time.deltaTime * speedModifier;
 			
-			int tempCounter = currentCrackingSprite;
+			int previousCrackingSprite = currentCrackingSprite;
 			// Maps progress to a crack frame: with 4 sprites, 0.6 s of a 1.2 s tile gives
 			// floor(0.5*4)=2; reaching 4 breaks the tile.
 			currentCrackingSprite = (int)Math.Floor(timeHoldingLeftClick/((TileObject)selectedItem).miningTime*crackingSprites.Count);
 			
-			if(currentCrackingSprite != tempCounter)
+			if(currentCrackingSprite != previousCrackingSprite)
 			{
 				if(currentCrackingSprite >= crackingSprites.Count)
 				{

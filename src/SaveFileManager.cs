@@ -413,7 +413,7 @@ public class SaveFileManager : MonoBehaviour
             float y = float.Parse(tokens[1], CultureInfo.InvariantCulture);
             float z = float.Parse(tokens[2], CultureInfo.InvariantCulture);
 
-            int dimension_time = int.Parse(lines[2]);
+            int time = int.Parse(lines[2]);
 
             player_combatsystem.playerHealth = int.Parse(lines[3]);
             player_combatsystem.playerHunger = int.Parse(lines[4]);
@@ -425,7 +425,7 @@ public class SaveFileManager : MonoBehaviour
             // With a player x of 37.2, 16 * RoundToInt(2.325) = 32, so the chunk origin is a
             // multiple of 16.
             terrainScript.nearestChunk = new Vector2Int(roundToNearestN(player.transform.position.x, blockSize), roundToNearestN(player.transform.position.y, blockSize));
-            gameObject.GetComponent<DayNightCycle>().time = dimension_time;
+            gameObject.GetComponent<DayNightCycle>().time = time;
             terrainScript.WarpDimension(lines[1]);
             Debug.Log("Loaded player position: " + player.transform.position + "     path: " + path);
         }
