@@ -141,7 +141,6 @@ public static class GameAssets
         float attackCooldown, float lifeTime, float knockback, float miningSpeedModifier, int miningLevel)
     {
         ToolObject tool = NewItem<ToolObject>(name, description, 1, false);
-        tool.maxStack = 1;
         tool.toolType = toolType;
         tool.durability = durability;
         tool.attackDamage = attackDamage;
